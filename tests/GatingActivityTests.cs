@@ -76,24 +76,24 @@ namespace NovelSPECTGatingActivityTests
         }
 
         [Fact]
-        public void HeartRateMessagesShowTheRateAndChartEveryStoredPointAgain()
+        public void HeartRateMessagesShowTheRateAndChartEachStoredPointOnce()
         {
             GatingActivity activity = CreateActivity();
             GatingParamControl gating = Control<GatingParamControl>(activity);
 
             activity.OnReceiveBusMessage("Detector_RealTimeImage_Event", RealTimeImage(72, 70, 72, 70));
             Assert.Equal("72", gating.TimeHeartNum.Text);
-            Assert.Equal(new[] { "0", "1", "0" }, gating.barHeartChar.AxisModels.Select(point => point.DisName));
+            Assert.Equal(new[] { "0", "1", "2" }, gating.barHeartChar.AxisModels.Select(point => point.DisName));
             Assert.Equal(new double[] { 70, 72, 70 }, gating.barHeartChar.AxisModels.Select(point => point.Value));
 
             activity.OnReceiveBusMessage("Detector_RealTimeImage_Event", RealTimeImage(75, 75));
             Assert.Equal("75", gating.TimeHeartNum.Text);
-            Assert.Equal(new double[] { 70, 72, 70, 70, 72, 70, 75 }, gating.barHeartChar.AxisModels.Select(point => point.Value));
+            Assert.Equal(new double[] { 70, 72, 70, 75 }, gating.barHeartChar.AxisModels.Select(point => point.Value));
 
             Assert.Throws<InvalidProtocolBufferException>(() => activity.OnReceiveBusMessage("Detector_RealTimeImage_Event", new BusMessage { pData = new byte[] { 0xFF } }));
             activity.OnReceiveBusMessage("Detector_Other_Event", RealTimeImage(90, 90));
             Assert.Equal("75", gating.TimeHeartNum.Text);
-            Assert.Equal(7, gating.barHeartChar.AxisModels.Count);
+            Assert.Equal(4, gating.barHeartChar.AxisModels.Count);
         }
 
         [Fact]

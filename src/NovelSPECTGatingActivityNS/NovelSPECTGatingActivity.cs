@@ -135,14 +135,13 @@ namespace NovelSPECTGatingActivityNS
                     _ShowCurve.Add(item);
                 }
 
-                // Each message re-adds every stored point to the chart, so points already shown
-                // are added again. IndexOf returns the first match, so equal values share a label;
-                // for example, values 70, 72, 70 are labelled 0, 1, 0.
+                // Each message redraws the whole stored curve, each point labelled by its position.
+                gatingParamControl.barHeartChar.AxisModels.Clear();
+                int index = 0;
                 foreach (var avRecord in _ShowCurve)
                 {
                     BarCharCtrl.PointDataModel pointDataModel = new BarCharCtrl.PointDataModel();
-                    int index = _ShowCurve.IndexOf(avRecord);
-                    pointDataModel.DisName = index.ToString();
+                    pointDataModel.DisName = (index++).ToString();
                     pointDataModel.Value = avRecord;
                     gatingParamControl.barHeartChar.AxisModels.Add(pointDataModel);
                 }
