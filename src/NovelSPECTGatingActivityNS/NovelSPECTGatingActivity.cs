@@ -212,7 +212,7 @@ namespace NovelSPECTGatingActivityNS
         public override void SaveDICOMFile()
         {
             base.SaveDICOMFile();
-            string strimagedatepath = null;
+            string strImageDataPath = null;
             // With no current scan parameters nothing is saved beyond the base call.
             if (_CurrentScanParam != null)
             {
@@ -220,7 +220,7 @@ namespace NovelSPECTGatingActivityNS
                 string studypath = NovelGeneralAcqActivityNS.NovelNetConnector.NetworkConnection.GetServerPath();
                 // Images go under the share path by acquisition id, for example
                 // \\host\share\12345\Acquired.
-                strimagedatepath = studypath + "\\" + acqId + "\\Acquired";
+                strImageDataPath = studypath + "\\" + acqId + "\\Acquired";
                 RegisterDTO currentRegisterInfo = null;
                 // Patient details are taken only from the first inputer, and only when it carries
                 // registration info; otherwise they stay null.
@@ -248,7 +248,7 @@ namespace NovelSPECTGatingActivityNS
                 imageOrientationPatient.Add("0");
                 //建立DICOM相关信息
                 m_novelSPECTDICOMInfo.CurrentRegist = currentRegisterInfo;
-                m_novelSPECTDICOMInfo.strAcqImagePath = strimagedatepath;
+                m_novelSPECTDICOMInfo.strAcqImagePath = strImageDataPath;
                 m_novelSPECTDICOMInfo.FrameInfoList = mphCalibrationImagePathList;
                 m_novelSPECTDICOMInfo.ROIInfoList = null;
                 m_novelSPECTDICOMInfo.ImagePositionPatientList = imagePosition;
@@ -278,11 +278,11 @@ namespace NovelSPECTGatingActivityNS
             if (currentRegisterInfo != null && currentRegisterInfo.CheckInfo != null)
             {
                 //检查部位
-                string strOriganName = currentRegisterInfo.CheckInfo.OrganName;
+                string strOrganName = currentRegisterInfo.CheckInfo.OrganName;
                 // Empty values are skipped so they do not clear what the user already entered.
-                if (!string.IsNullOrEmpty(strOriganName))
+                if (!string.IsNullOrEmpty(strOrganName))
                 {
-                    advanceSettingControl.SetBodyPart(strOriganName);
+                    advanceSettingControl.SetBodyPart(strOrganName);
                 }
                 //检查医师
                 string strOperateDoctor = currentRegisterInfo.CheckInfo.OperateDoctorName;
