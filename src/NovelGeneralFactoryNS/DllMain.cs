@@ -12,8 +12,7 @@ namespace NovelGeneralFactoryNS
         /// </summary>
         public INovelGeneralCreator CreateGFCreator()
         {
-            NovelGFCreator creator = new NovelGFCreator();
-            return creator;
+            return new NovelGFCreator();
         }
 
     }

@@ -100,8 +100,7 @@ namespace NovelSPECTGatingActivityNS
             // current screen state.
             ConfigAcqParm();
 
-            bool result = NovelSPECTAcqParamHelper.Instance.SetStaticGatingAcqParam(SPECTScanParam, ref acqParam);
-            return result;
+            return NovelSPECTAcqParamHelper.Instance.SetStaticGatingAcqParam(SPECTScanParam, ref acqParam);
         }
         public override string ActivityName
         {
