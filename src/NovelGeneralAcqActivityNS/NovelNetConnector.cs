@@ -110,9 +110,9 @@ namespace NovelGeneralAcqActivityNS
 
             //调用链接的过程
             int iReturn = NetworkConnection.Connect(remotePath, localpath, username, password);
-            // Zero is ERROR_SUCCESS; anything else is a Win32 network error code such as those
-            // listed in ERROR_ID.
-            if (0 == iReturn)
+            // Anything other than ERROR_SUCCESS is a Win32 network error code such as those listed
+            // in ERROR_ID.
+            if ((int)ERROR_ID.ERROR_SUCCESS == iReturn)
             {
                 // OpenOrCreate does not truncate, so a shorter write leaves older bytes at the end
                 // of an existing file.
